@@ -70,12 +70,25 @@ public class CompletedLevelItem: LevelItem
         for (int i = 0; i < vertices.Count; i++) { vertices[i] *= 19.4f; } //scale area
 
         //triangles
+        List<int> triangles = GetStripTriangles(vertices.Count);
+
+        //set mesh
+        mesh.SetVertices(vertices);
+        mesh.SetTriangles(triangles, 0);
+        renderer.SetMesh(mesh);
+    }
+
+    /// <summary>
+    /// Triangles over an outline of count vertices; ColorArea fills its mesh with it too.
+    /// </summary>
+    public static List<int> GetStripTriangles(int count)
+    {
         List<int> triangles = new List<int>();
 
         // Builds a triangle strip by zigzagging from both ends of the outline toward the middle,
         // which fills convex outlines; odd and even vertex counts stop at different checks.
         int pos1 = 0;
-        int pos2 = vertices.Count - 1;
+        int pos2 = count - 1;
         while (true)
         {
             triangles.Add(pos1);
@@ -100,9 +113,6 @@ public class CompletedLevelItem: LevelItem
             }
         }
 
-        //set mesh
-        mesh.SetVertices(vertices);
-        mesh.SetTriangles(triangles, 0);
-        renderer.SetMesh(mesh);
+        return triangles;
     }
 }

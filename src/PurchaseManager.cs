@@ -111,11 +111,21 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
 
         mStoreController = controller;
         mStoreExtensionProvider = extensions;
+
+        if(OnInit != null)
+        {
+            OnInit();
+        }
     }
 
     public void OnInitializeFailed(InitializationFailureReason error)
     {
         initInProgress = false;
+
+        if(OnInitFail != null)
+        {
+            OnInitFail();
+        }
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)

@@ -369,7 +369,7 @@ public class SkipWindow : MaskedWindow
 		disabledBuyButton.SetActive(false);
 	}
 
-	private void OnBuyButtonClick ()
+	public void OnBuyButtonClick ()
 	{
 		SoundManager.PlaySoundFX("button_tap");
 

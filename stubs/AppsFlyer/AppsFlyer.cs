@@ -1,0 +1,9 @@
+// Stands in for the install-tracking SDK (global class AppsFlyer): each call prints what it was asked.
+using UnityEngine;
+
+public static class AppsFlyer
+{
+    public static void setAppsFlyerKey(string key) { Debug.Log("AppsFlyer: setAppsFlyerKey " + key); }
+    public static void setAppID(string appId) { Debug.Log("AppsFlyer: setAppID " + appId); }
+    public static void init(string devKey) { Debug.Log("AppsFlyer: init " + devKey); }
+}

@@ -1,0 +1,83 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 1 (start) and 16 (windows) of shared/jobs.md.
+/// </summary>
+public class StartTests
+{
+	//---------------------------------------------------------------------------------------
+	public static void BootToLobby(bool keepPrefs = false, System.Action beforeStart = null)
+	{
+		TestGame.Boot(keepPrefs);
+		if (beforeStart != null) beforeStart();
+		Player.Wait(1);
+		Profile.preset.levels[0].state = LevelState.Completed;
+		Player.Wait(6);
+		Assert.Equal("Lobby", ScenesManager.currentScene);
+	}
+
+	//---------------------------------------------------------------------------------------
+	[Fact]
+	public void StartBootsIntoTheLogoOnItsColour()
+	{
+		TestGame.Boot();
+		Player.Wait(1);
+
+		Assert.Contains("scene: Logo", Player.Show());
+		Assert.Equal(MyUtils.HexToColor("fff7f7"), ScenesManager.instance.fill.color);
+		Assert.Equal(8, Profile.preset.levels.Length);
+		Assert.Equal("english", Localizing.currentLanguage);
+		Assert.NotNull(Strings.Get("Company").ToString());
+	}
+
+	//---------------------------------------------------------------------------------------
+	[Fact]
+	public void EscapeAndOutsideClicksCloseTheTopWindowOnceShown()
+	{
+		BootToLobby();
+
+		// Escape with no window asks to quit; Escape during the show animation is ignored.
+		Player.Key("Escape");
+		Assert.Equal("ConfirmDialog", WindowsManager.GetOpenedWindows().Single().type);
+		Window dialog = WindowsManager.ShowWindow("MessageDialog");
+		Player.Key("Escape");
+		Assert.Equal(2, WindowsManager.openedWindowsCount);
+
+		Player.Wait(0.5f);
+		Player.Key("Escape");
+		Assert.Equal("ConfirmDialog", WindowsManager.GetOpenedWindows().Single().type);
+		Player.Wait(0.5f);
+		Assert.True(dialog == null);
+
+		Player.Click("ConfirmDialog", "OnOutsideClick");
+		Player.Wait(0.5f);
+		Assert.True(WindowsManager.isAllWindowsClosed);
+	}
+
+	//---------------------------------------------------------------------------------------
+	[Fact]
+	public void ConsentWindowClosesOutsideOnlyWhenOpenedFromSettings()
+	{
+		BootToLobby();
+
+		AdsManager.ChangeAppodealGDPR(false);
+		Player.Wait(0.5f);
+		Player.Key("Escape");
+		Player.Wait(0.5f);
+		Assert.True(WindowsManager.IsWindowOpened("AppodealWindow"));
+		Player.Click("AppodealWindow", "OnYesButtonClick");
+		Player.Wait(0.5f);
+		Assert.False(WindowsManager.IsWindowOpened("AppodealWindow"));
+		Assert.True(WindowsManager.IsWindowOpened("AppodealAnswerWindow"));
+		Player.Click("AppodealAnswerWindow", "OnOkButtonClick");
+		Player.Wait(0.5f);
+
+		AdsManager.ChangeAppodealGDPR(true);
+		Player.Wait(0.5f);
+		Player.Key("Escape");
+		Player.Wait(0.5f);
+		Assert.True(WindowsManager.isAllWindowsClosed);
+	}
+}
