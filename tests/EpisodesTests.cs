@@ -12,7 +12,7 @@ public class EpisodesTests
 	//---------------------------------------------------------------------------------------
 	static void BootToEpisodes()
 	{
-		StartTests.BootToLobby();
+		TestGame.BootToLobby();
 		Player.Click("Lobby", "OnPlayButtonClick");
 		Player.Wait(1.5f);
 		Assert.Equal("EpisodesList", ScenesManager.currentScene);
@@ -87,17 +87,21 @@ public class EpisodesTests
 		SkipWindow window = (SkipWindow)WindowsManager.ShowWindow("SkipWindow");
 		Engine.Frame();
 		Assert.False(window.buyButton.activeSelf);
-		Player.Wait(0.5f);
+		Engine.Frame();
 		Assert.True(window.buyButton.activeSelf);
-		int skips = Profile.skipsCount;
 
-		Player.Click("SkipWindow", "OnBuyButtonClick");
+		// The Logo's scene change closes that window; the next one finds the store ready.
+		Player.Wait(1);
+		WindowsManager.ShowWindow("SkipWindow");
+		Player.Wait(0.5f);
+		int skips = Profile.skipsCount;
+		Assert.True(Player.Click("SkipWindow", "OnBuyButtonClick"));
 		Player.Wait(0.5f);
 		Assert.Equal(skips, Profile.skipsCount);
 		Assert.False(WindowsManager.IsWindowOpened("GotSkipsDialog"));
 
 		UnityPurchasing.ApproveForTest(PurchaseManager.consumableRewards[0].id);
-		Player.Click("SkipWindow", "OnBuyButtonClick");
+		Assert.True(Player.Click("SkipWindow", "OnBuyButtonClick"));
 		Player.Wait(0.5f);
 		Assert.Equal(skips + 5, Profile.skipsCount);
 		Assert.True(WindowsManager.IsWindowOpened("GotSkipsDialog"));

@@ -12,7 +12,7 @@ public class ScenesTests
 	[Fact]
 	public void LobbyFillsItsPictureThenShowsTheSloganAndOneHouseAd()
 	{
-		StartTests.BootToLobby();
+		TestGame.BootToLobby();
 		Lobby lobby = Player.Find("Lobby").GetComponent<Lobby>();
 
 		Player.Wait(4);
@@ -20,14 +20,14 @@ public class ScenesTests
 		Assert.All(lobby.areas.Where(area => area.info.hasFill), area => Assert.True(area.filled));
 		Assert.Equal(1f, lobby.slogan.color.a);
 		Assert.Equal((string)Strings.Get("Slogan"), lobby.slogan.text);
-		Assert.Single(TestGame.output.ToString().Split('\n').Where(line => line.Contains("showAd")));
+		Assert.Single(TestGame.output.ToString().Split("\n"), line => line.Contains("showAd"));
 	}
 
 	//---------------------------------------------------------------------------------------
 	[Fact]
 	public void LobbyButtonsOpenTheirScenesAndQuitAsksFirst()
 	{
-		StartTests.BootToLobby();
+		TestGame.BootToLobby();
 
 		Player.Click("Lobby", "OnOurGamesButtonClick");
 		Assert.Contains(Settings.moreGamesUrl, TestGame.output.ToString());
@@ -46,7 +46,7 @@ public class ScenesTests
 		Player.Wait(1.5f);
 		Assert.Equal("About", ScenesManager.currentScene);
 
-		StartTests.BootToLobby();
+		TestGame.BootToLobby();
 		Player.Click("Lobby", "OnPlayButtonClick");
 		Player.Wait(1.5f);
 		Assert.Equal("EpisodesList", ScenesManager.currentScene);
@@ -57,7 +57,7 @@ public class ScenesTests
 	[Fact]
 	public void SceneChangeClosesWindowsAndReportsOnce()
 	{
-		StartTests.BootToLobby();
+		TestGame.BootToLobby();
 		int loads = 0;
 		ScenesManager.OnLoadComplete += () => loads++;
 
@@ -79,7 +79,7 @@ public class ScenesTests
 	[Fact]
 	public void InterstitialFromRemoteIntervalShowsOnTheNextSceneChange()
 	{
-		StartTests.BootToLobby(false, () => Firebase.RemoteConfig.FirebaseRemoteConfig.fetchedValuesForTest = new Dictionary<string, string> { { "interstitial_ads_interval", "10000" } });
+		TestGame.BootToLobby(false, () => Firebase.RemoteConfig.FirebaseRemoteConfig.fetchedValuesForTest = new Dictionary<string, string> { { "interstitial_ads_interval", "10000" } });
 		Assert.True(System.Threading.SpinWait.SpinUntil(() => PlayerPrefs.GetFloat("InterstitialInterval") == 10f, 2000));
 		int shown = 0;
 		AdsManager.OnInterstitialShow += () => shown++;

@@ -8,17 +8,6 @@ using Xunit;
 public class StartTests
 {
 	//---------------------------------------------------------------------------------------
-	public static void BootToLobby(bool keepPrefs = false, System.Action beforeStart = null)
-	{
-		TestGame.Boot(keepPrefs);
-		if (beforeStart != null) beforeStart();
-		Player.Wait(1);
-		Profile.preset.levels[0].state = LevelState.Completed;
-		Player.Wait(6);
-		Assert.Equal("Lobby", ScenesManager.currentScene);
-	}
-
-	//---------------------------------------------------------------------------------------
 	[Fact]
 	public void StartBootsIntoTheLogoOnItsColour()
 	{
@@ -36,7 +25,7 @@ public class StartTests
 	[Fact]
 	public void EscapeAndOutsideClicksCloseTheTopWindowOnceShown()
 	{
-		BootToLobby();
+		TestGame.BootToLobby();
 
 		// Escape with no window asks to quit; Escape during the show animation is ignored.
 		Player.Key("Escape");
@@ -60,7 +49,7 @@ public class StartTests
 	[Fact]
 	public void ConsentWindowClosesOutsideOnlyWhenOpenedFromSettings()
 	{
-		BootToLobby();
+		TestGame.BootToLobby();
 
 		AdsManager.ChangeAppodealGDPR(false);
 		Player.Wait(0.5f);

@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -72,6 +73,20 @@ public static class TestGame
 		output = new StringWriter();
 		Console.SetOut(TextWriter.Synchronized(output));
 		Player.Boot(width, height);
+	}
+
+	//---------------------------------------------------------------------------------------
+	/// <summary>
+	/// A later run: the first level is won, so the Logo leads to the Lobby.
+	/// </summary>
+	public static void BootToLobby(bool keepPrefs = false, System.Action beforeStart = null)
+	{
+		TestGame.Boot(keepPrefs);
+		if (beforeStart != null) beforeStart();
+		Player.Wait(1);
+		Profile.preset.levels[0].state = LevelState.Completed;
+		Player.Wait(6);
+		Assert.Equal("Lobby", ScenesManager.currentScene);
 	}
 
 	//---------------------------------------------------------------------------------------
