@@ -105,7 +105,7 @@ public static class Player
     }
 
     /// <summary>The scene's name, the open windows and the tree of active objects: `name [GameClass, ..]
-    /// "text"`, two spaces of indent a level.</summary>
+    /// at X,Y "text"`, two spaces of indent a level.</summary>
     public static string Show()
     {
         StringBuilder sb = new StringBuilder();
@@ -126,6 +126,12 @@ public static class Player
         sb.Append(' ', depth * 2).Append(go.name);
         string[] classes = go.components.Where(c => c.GetType().Assembly == typeof(App).Assembly).Select(c => c.GetType().Name).ToArray();
         if (classes.Length > 0) sb.Append(" [").Append(string.Join(", ", classes)).Append(']');
+        // Where to touch it: the screen pixel of a game object that is not at the origin.
+        if (classes.Length > 0 && go.transform.position != Vector3.zero && Camera.main != null)
+        {
+            Vector3 pixel = Camera.main.WorldToScreenPoint(go.transform.position);
+            sb.Append(" at ").Append(Mathf.RoundToInt(pixel.x)).Append(',').Append(Mathf.RoundToInt(pixel.y));
+        }
         string text = go.components.OfType<Text>().Select(t => t.text).Concat(go.components.OfType<TextMesh>().Select(t => t.text)).FirstOrDefault();
         if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
         sb.Append('\n');
