@@ -18,12 +18,8 @@ public static class Localizing
 	//===========================================================================================
 	public static void Init()
 	{
-		// The saved language, else english; a saved name that is no longer offered counts as none.
-		mCurrentLanguage = "english";
-		if (PlayerPrefs.HasKey(prefsKey) && availableLanguages.Contains(PlayerPrefs.GetString(prefsKey)))
-		{
-			mCurrentLanguage = PlayerPrefs.GetString(prefsKey);
-		}
+		// The saved language, else english.
+		mCurrentLanguage = PlayerPrefs.GetString(prefsKey, "english");
 	}
 
 	//-------------------------------------------------------------------------------------------

@@ -6,14 +6,11 @@ public static class MyUtils
 	//===========================================================================================
 	public static Color HexToColor(string hex)
 	{
-		// "rrggbb", with an optional leading '#' and an optional "aa" for alpha.
-		if (hex.StartsWith("#")) hex = hex.Substring(1);
-
+		// "rrggbb", fully opaque.
 		float r = int.Parse(hex.Substring(0, 2), NumberStyles.HexNumber) / 255f;
 		float g = int.Parse(hex.Substring(2, 2), NumberStyles.HexNumber) / 255f;
 		float b = int.Parse(hex.Substring(4, 2), NumberStyles.HexNumber) / 255f;
-		float a = hex.Length >= 8 ? int.Parse(hex.Substring(6, 2), NumberStyles.HexNumber) / 255f : 1f;
-		return new Color(r, g, b, a);
+		return new Color(r, g, b, 1f);
 	}
 
 	//-------------------------------------------------------------------------------------------

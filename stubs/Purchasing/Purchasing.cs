@@ -6,10 +6,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
-    public enum PurchaseFailureReason { ProductUnavailable, ExistingPurchasePending, UserCancelled }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable }
+    public enum InitializationFailureReason { NoProductsAvailable }
+    public enum PurchaseFailureReason { UserCancelled }
+    public enum PurchaseProcessingResult { Complete }
 
     public interface IStoreListener
     {
@@ -88,7 +88,6 @@ namespace UnityEngine.Purchasing
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            if (listener == null) throw new ArgumentNullException(nameof(listener));
             Log("Initialize with " + builder.definitions.Count + " products");
             Product[] products = builder.definitions.ConvertAll(d => new Product(d)).ToArray();
             Engine.NextFrame(() =>
@@ -109,7 +108,6 @@ namespace UnityEngine.Purchasing
         class StoreController : IStoreController
         {
             readonly IStoreListener listener;
-            bool pending;
 
             internal StoreController(IStoreListener listener, Product[] products)
             {
@@ -119,28 +117,22 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
-            // One purchase at a time; it ends on the next frame, paid only if a test approved it.
+            // The purchase ends on the next frame, paid only if a test approved it.
             public void InitiatePurchase(Product product)
             {
-                string id = product == null ? "(none)" : product.definition.id;
+                string id = product.definition.id;
                 Log("InitiatePurchase " + id);
-                bool known = product != null && Array.IndexOf(products.all, product) >= 0;
-                bool starts = known && !pending;
-                PurchaseFailureReason reason = !known ? PurchaseFailureReason.ProductUnavailable
-                    : !starts ? PurchaseFailureReason.ExistingPurchasePending : PurchaseFailureReason.UserCancelled;
-                bool paid = starts && TakeApproval(id);
-                if (starts) pending = true;
+                bool paid = TakeApproval(id);
                 Engine.NextFrame(() =>
                 {
-                    if (starts) pending = false;
                     if (paid)
                     {
                         Log("ProcessPurchase " + id);
                         listener.ProcessPurchase(new PurchaseEventArgs(product));
                         return;
                     }
-                    Log("OnPurchaseFailed " + id + " " + reason);
-                    listener.OnPurchaseFailed(product, reason);
+                    Log("OnPurchaseFailed " + id + " " + PurchaseFailureReason.UserCancelled);
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.UserCancelled);
                 });
             }
         }

@@ -288,7 +288,6 @@ namespace UnityEngine
         public static float deltaTime { get { return (float)Engine.Step * timeScale; } }
         public static float unscaledTime { get { return (float)Engine.clock; } }
         public static float unscaledDeltaTime { get { return (float)Engine.Step; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 }
 

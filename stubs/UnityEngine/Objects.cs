@@ -150,7 +150,6 @@ namespace UnityEngine
         public Transform parent { get { return mParent; } set { SetParent(value); } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return Siblings()?.FindIndex(t => ReferenceEquals(t, this)) ?? 0; }
 
         List<Transform> Siblings() { return mParent is not null ? mParent.children : go.inScene ? Engine.roots : null; }
 

@@ -184,8 +184,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(d => d.ints, key, value); }
         public static void SetFloat(string key, float value) { Set(d => d.floats, key, value); }
         public static void SetString(string key, string value) { Set(d => d.strings, key, value); }
-        public static void DeleteKey(string key) { lock (gate) { Remove(key); Save(); } }
-        public static void DeleteAll() { lock (gate) { data = new Data(); Save(); } }
         public static void Save()
         {
             lock (gate)
@@ -227,7 +225,6 @@ namespace UnityEngine
         internal void WaitDone() { if (!task.Wait(TimeSpan.FromSeconds(6))) mError ??= "timed out"; }
 
         public string url { get; }
-        public bool isDone { get { return task.IsCompleted; } }
         /// <summary>The body once done and successful; empty otherwise.</summary>
         public string text { get { return task.IsCompleted ? mText : ""; } }
         public string error { get { return mError; } }
@@ -239,6 +236,6 @@ namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition, string message = null) { if (!condition) throw new Exception(message ?? "Assertion failed"); }
+        // Info.cs imports the namespace and calls nothing in it.
     }
 }

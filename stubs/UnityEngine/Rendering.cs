@@ -60,23 +60,15 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] positions = new Vector3[0];
-        Color mStart = Color.white, mEnd = Color.white;
-        public Color startColor { get { return mStart; } set { mStart = value; } }
-        public Color endColor { get { return mEnd; } set { mEnd = value; } }
         public int positionCount { get { return positions.Length; } set { Array.Resize(ref positions, Math.Max(0, value)); } }
         public void SetPositions(Vector3[] list) { Array.Copy(list, positions, Math.Min(list.Length, positions.Length)); }
-        public Vector3 GetPosition(int index) { return positions[index]; }
-        public void SetPosition(int index, Vector3 position) { positions[index] = position; }
     }
 
     public class ParticleSystem : Component
     {
-        bool playing;
         Color mStartColor = Color.white;
-        public bool isPlaying { get { return playing; } }
         public MainModule main { get { return new MainModule(this); } }
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
         public void Simulate(float t, bool withChildren = true, bool restart = true) { }
 
         public struct MainModule
