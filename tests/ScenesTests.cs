@@ -77,9 +77,10 @@ public class ScenesTests
 
 	//---------------------------------------------------------------------------------------
 	[Fact]
-	public void InterstitialFromRemoteIntervalShowsOnTheNextSceneChange()
+	public void AdsStartAtOnceOutsideTheEuWithTheRemoteIntervalAndABannerWhilePlaying()
 	{
 		TestGame.BootToLobby(false, () => Firebase.RemoteConfig.FirebaseRemoteConfig.fetchedValuesForTest = new Dictionary<string, string> { { "interstitial_ads_interval", "10000" } });
+		Assert.Contains("consent=True", TestGame.output.ToString());
 		Assert.True(System.Threading.SpinWait.SpinUntil(() => PlayerPrefs.GetFloat("InterstitialInterval") == 10f, 2000));
 		int shown = 0;
 		AdsManager.OnInterstitialShow += () => shown++;
@@ -88,10 +89,18 @@ public class ScenesTests
 		Player.Wait(2);
 		Assert.Equal(0, shown);
 
+		// Loaded once the interval has passed, shown only at the next scene change.
 		Player.Wait(10);
 		Assert.Equal(0, shown);
-		ScenesManager.LoadScene("Lobby");
+		Profile.currentLevel = Profile.preset.levels[1];
+		Profile.currentLevelsList.LoadLevelInfo("2");
+		ScenesManager.LoadScene("Level", Profile.currentLevel.info.backgroundColor);
 		Player.Wait(2);
 		Assert.Equal(1, shown);
+		Assert.True(AdsManager.isBannerShown);
+
+		ScenesManager.LoadScene("LevelsList");
+		Player.Wait(2);
+		Assert.False(AdsManager.isBannerShown);
 	}
 }

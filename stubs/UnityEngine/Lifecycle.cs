@@ -22,7 +22,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static List<Action> nextFrame = new List<Action>();
         internal static string sceneToLoad, sceneName = "";
-        internal static double clock, scaledClock, fixedClock;
+        internal static double clock, fixedClock;
         internal static int frame;
         static bool inFrame, atEndOfFrame;
 
@@ -37,8 +37,8 @@ namespace UnityEngine
             roots.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear();
             lock (nextFrame) nextFrame.Clear();
             sceneToLoad = null; sceneName = "";
-            clock = scaledClock = fixedClock = 0; frame = 0; inFrame = atEndOfFrame = false;
-            Time.timeScale = 1; Screen.width = 1080; Screen.height = 1920;
+            clock = fixedClock = 0; frame = 0; inFrame = atEndOfFrame = false;
+            Screen.width = 1080; Screen.height = 1920;
             Input.Clear(); Application.Clear(); Random.Clear(); Resources.Clear(); Prefabs.Clear(); PlayerPrefs.Load();
         }
 
@@ -73,7 +73,6 @@ namespace UnityEngine
             }
             if (sceneToLoad != null) LoadScene();
             clock += Step;
-            scaledClock += Step * Time.timeScale;
             inFrame = false;
         }
 
@@ -221,10 +220,10 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour b, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour b)
         {
             foreach (Coroutine c in coroutines)
-                if (ReferenceEquals(c.owner, b) && (routine == null || ReferenceEquals(c.routine, routine))) c.done = true;
+                if (ReferenceEquals(c.owner, b)) c.done = true;
         }
 
         static void Advance(Coroutine c)
@@ -236,7 +235,6 @@ namespace UnityEngine
             // null and timed waits resume in a later frame; WaitForEndOfFrame at the end of this one.
             c.resumeFrame = w is WaitForEndOfFrame && inFrame && !atEndOfFrame ? frame : frame + 1;
             if (w is WaitForSecondsRealtime r) c.until = clock + r.seconds;
-            if (w is WaitForSeconds s) c.until = scaledClock + s.seconds;
         }
 
         static void RunCoroutines(bool endOfFrame)
@@ -246,7 +244,6 @@ namespace UnityEngine
                 if (c.done || c.owner.destroyed || !c.owner.go.activeInHierarchy) { c.done = true; continue; }
                 if ((c.wait is WaitForEndOfFrame) != endOfFrame || frame < c.resumeFrame) continue;
                 if (c.wait is WaitForSecondsRealtime && clock + 1e-9 < c.until) continue;
-                if (c.wait is WaitForSeconds && scaledClock + 1e-9 < c.until) continue;
                 if (c.wait is WWW www) www.WaitDone();
                 Advance(c);
             }
@@ -268,12 +265,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
     public sealed class WaitForSecondsRealtime
     {
         internal readonly float seconds;
@@ -283,9 +274,7 @@ namespace UnityEngine
     // The simulated clock: every frame is 1/60 s of unscaled time.
     public static class Time
     {
-        public static float timeScale { get; set; } = 1f;
-        public static float time { get { return (float)Engine.scaledClock; } }
-        public static float deltaTime { get { return (float)Engine.Step * timeScale; } }
+        public static float deltaTime { get { return (float)Engine.Step; } }
         public static float unscaledTime { get { return (float)Engine.clock; } }
         public static float unscaledDeltaTime { get { return (float)Engine.Step; } }
     }

@@ -84,18 +84,18 @@ namespace UnityEngine
 
         internal Component Find(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> list = new List<T>();
-            Collect(this, list, includeInactive);
+            Collect(this, list);
             return list.ToArray();
         }
 
-        static void Collect<T>(GameObject go, List<T> list, bool all)
+        static void Collect<T>(GameObject go, List<T> list)
         {
-            if (!all && !go.activeInHierarchy) return;
+            if (!go.activeInHierarchy) return;
             foreach (Component c in go.components) if (c is T t) list.Add(t);
-            foreach (Transform child in go.transform.children) Collect(child.go, list, all);
+            foreach (Transform child in go.transform.children) Collect(child.go, list);
         }
 
         public static GameObject FindGameObjectWithTag(string tag) { return Engine.Walk().FirstOrDefault(g => g.tag == tag); }
@@ -108,7 +108,7 @@ namespace UnityEngine
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
     }
 
     public class Behaviour : Component
@@ -121,9 +121,7 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool awoken, started;
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     // Position and scale only (no rotation); world values follow the parents' scales.
@@ -181,7 +179,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
     // What a prefab would hold, and Instantiate. A serialized field is public or [SerializeField],
     // not static, not a delegate. When a component is added, each null serialized field of type
