@@ -78,9 +78,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        AudioClip mClip;
-        public AudioClip clip { get { return mClip; } set { mClip = value; } }
-        public void Play() { PlayOneShot(mClip); }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { if (clip is not null) Console.WriteLine("Sound: " + clip.name); }
     }
 
@@ -199,11 +196,10 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         readonly Task task;
-        volatile string mText = "", mError;
+        volatile string mText = "";
 
         public WWW(string url)
         {
-            this.url = url;
             task = Task.Run(() => Get(url));
         }
 
@@ -217,17 +213,15 @@ namespace UnityEngine
                 using HttpClient client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(5) };
                 using HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult();
                 string body = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                if (response.IsSuccessStatusCode) mText = body; else mError = (int)response.StatusCode + " " + response.ReasonPhrase;
+                if (response.IsSuccessStatusCode) mText = body;
             }
-            catch (Exception e) { mError = e.Message; }
+            catch (Exception) { }
         }
 
-        internal void WaitDone() { if (!task.Wait(TimeSpan.FromSeconds(6))) mError ??= "timed out"; }
+        internal void WaitDone() { task.Wait(TimeSpan.FromSeconds(6)); }
 
-        public string url { get; }
         /// <summary>The body once done and successful; empty otherwise.</summary>
         public string text { get { return task.IsCompleted ? mText : ""; } }
-        public string error { get { return mError; } }
         public void Dispose() { }
     }
 }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public int[] triangles { get; set; } = new int[0];
         public void SetVertices(List<Vector3> list) { vertices = list.ToArray(); }
         public void SetTriangles(List<int> list, int submesh) { triangles = list.ToArray(); }
-        public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; }
     }
 
     public class MeshFilter : Component
