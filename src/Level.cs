@@ -200,12 +200,7 @@ public class Level : MonoBehaviour
 
     private ColorArea AddArea(AreaInfo info)
     {
-        GameObject clone = Instantiate(sourceColorArea);
-        clone.name = "Area" + info.id;
-        clone.transform.SetParent(sourceColorArea.transform.parent, false);
-        clone.SetActive(true);
-
-        ColorArea area = clone.GetComponent<ColorArea>();
+        ColorArea area = Clone(sourceColorArea, "Area" + info.id).GetComponent<ColorArea>();
         area.info = info;
 
         areas.Add(area);
@@ -215,17 +210,25 @@ public class Level : MonoBehaviour
 
     private ColorPoint AddPoint(PointInfo info)
     {
-        GameObject clone = Instantiate(sourceColorPoint);
-        clone.name = "Point" + info.id;
-        clone.transform.SetParent(sourceColorPoint.transform.parent, false);
-        clone.SetActive(true);
-
-        ColorPoint point = clone.GetComponent<ColorPoint>();
+        ColorPoint point = Clone(sourceColorPoint, "Point" + info.id).GetComponent<ColorPoint>();
         point.info = info;
         point.home = new Vector3(info.x, info.y, 0);
         point.transform.position = point.home;
 
         return point;
+    }
+
+    /// <summary>
+    /// A shown copy of a hidden template, beside it.
+    /// </summary>
+    private GameObject Clone(GameObject source, string name)
+    {
+        GameObject clone = Instantiate(source);
+        clone.name = name;
+        clone.transform.SetParent(source.transform.parent, false);
+        clone.SetActive(true);
+
+        return clone;
     }
 
     /// <summary>
