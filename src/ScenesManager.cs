@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Kept across scenes. A scene change covers the screen with the fill (from the last touch) or the
-/// fade, closes every window, loads the scene, uncovers it and raises OnLoadComplete once.
+/// fade, loads the scene, closes every window once the old scene is gone, uncovers it and raises
+/// OnLoadComplete once.
 /// </summary>
 public class ScenesManager : MonoBehaviour
 {
@@ -63,18 +64,19 @@ public class ScenesManager : MonoBehaviour
         fade.OnShowComplete = null;
         fill.OnShowComplete = null;
 
-        WindowsManager.HideAllWindows(true);
-
         SceneManager.LoadScene(loadingScene);
         currentScene = loadingScene;
 
-        // The new scene is built at the end of this frame; the cover lifts from the next one.
+        // The new scene is built at the end of this frame; the windows close and the cover lifts
+        // from the next one, when the old scene's objects no longer react to them.
         StartCoroutine(HideCover());
     }
 
     System.Collections.IEnumerator HideCover()
     {
         yield return null;
+
+        WindowsManager.HideAllWindows(true);
 
         fade.OnHideComplete = HideComplete;
         fill.OnHideComplete = HideComplete;

@@ -116,7 +116,8 @@ public class LevelTests
         Win(); GoOn();
         Win(); GoOn();
 
-        // Level 5 can't be won once point 2 is used while point 3 is left.
+        // Level 5: the replay hint shows in the state ReplayTutorial names for it, point 2 used
+        // while point 3 is left.
         Assert.Equal("5", Profile.currentLevel.id);
         Assert.False(Level.instance.replayTutorial.animation.activeSelf);
         ColorPoint point2 = Level.instance.GetPoint("2");

@@ -143,6 +143,35 @@ public class ProfileTests
 
 	//---------------------------------------------------------------------------------------
 	[Fact]
+	public void SkipWindow_FromPause_WhileTheDoubleTapMessageIsOpen_OpensTheNextLevelWithNoWindowLeft()
+	{
+		BootToLobby(LevelState.Completed, LevelState.Completed);
+		OpenLevelsList(0);
+		Player.Click("LevelItem2", "OnButtonClick");
+		Player.Wait(3);
+		Assert.True(WindowsManager.IsWindowOpened("TutorialMessageWindow"));
+
+		Player.Click("Level", "OnPauseButtonClick");
+		Player.Wait(1);
+		Player.Click("PauseWindow", "OnSkipButtonClick");
+		Player.Wait(1);
+		Player.Click("SkipWindow", "OnSkipButtonClick");
+		Player.Wait(4);
+		Assert.Equal(LevelState.Skipped, Profile.preset.levels[2].state);
+		Assert.Equal("4", Profile.currentLevel.id);
+		Assert.Equal(4, Level.instance.points.Count);
+		Assert.True(WindowsManager.isAllWindowsClosed);
+
+		// A later scene change still goes through.
+		Player.Click("Level", "OnPauseButtonClick");
+		Player.Wait(1);
+		Player.Click("PauseWindow", "OnExitButtonClick");
+		Player.Wait(2);
+		Assert.Equal("LevelsList", ScenesManager.currentScene);
+	}
+
+	//---------------------------------------------------------------------------------------
+	[Fact]
 	public void LastLevel_IsTheFirstNotPassed_AcrossEpisodes_AndLocksWhatFollows()
 	{
 		BootToLobby(LevelState.Completed, LevelState.Skipped, LevelState.Completed, LevelState.Completed, LevelState.OPENED);

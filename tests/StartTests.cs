@@ -18,7 +18,7 @@ public class StartTests
 		Assert.Equal(MyUtils.HexToColor("fff7f7"), ScenesManager.instance.fill.color);
 		Assert.Equal(8, Profile.preset.levels.Length);
 		Assert.Equal("english", Localizing.currentLanguage);
-		Assert.NotNull(Strings.Get("Company").ToString());
+		Assert.Equal("A small independent studio", (string)Strings.Get("Company"));
 	}
 
 	//---------------------------------------------------------------------------------------
