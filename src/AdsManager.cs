@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using UnityEngine;
 using Firebase.RemoteConfig;
+using Firebase.Extensions;
 using SimpleJSON;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
@@ -84,7 +85,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
 
 	  // A zero cache expiration asks for fresh values on every start.
 	  Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-    fetchTask.ContinueWith(task =>
+    fetchTask.ContinueWithOnMainThread(task =>
     {
 			if (task.IsCanceled || task.IsFaulted)
 			{
@@ -162,6 +163,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
 		instance = null;
 
 		ScenesManager.OnLoadComplete -= OnSceneLoad;
+		ScenesManager.OnLoadComplete -= OnInitSceneLoad;
 		PurchaseManager.OnPurchase -= this.OnPurchase;
 	}
 	
@@ -352,7 +354,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
     /// </summary>
     void FixedUpdate()
 	{
-		if (mHasPurchases) return;
+		if (mHasPurchases || !inited) return;
 
 		float time = Time.unscaledTime;
 

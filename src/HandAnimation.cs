@@ -56,6 +56,7 @@ public class HandAnimation : MonoBehaviour
         Color color = pointColor;
         color.a = 0.4f;
         material.color = color;
+        Destroy(point.material);
         point.material = material;
 
         gameObject.SetActive(true);

@@ -250,6 +250,7 @@ public class LevelInfo
 		{
 			string line = lines[i].Trim();
 			if (line.EndsWith(";")) line = line.Substring(0, line.Length - 1);
+			if (line.Length == 0) continue;
 
 			int firstChar = 0;
 			// A block is stored only when such a line follows it, so the last block needs a

@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class Lobby : MonoBehaviour
 {
-    bool houseAdsShown = false;
+    static bool houseAdsShown = false;
 
     public Camera backCamera;
 

@@ -19,7 +19,7 @@ public class ScenesFade : MonoBehaviour
         get; private set;
     }
 
-    float alphaFactor = 1f;
+    float alphaFactor = 0f;
     float colorFactor = 1f;
 
     void Awake()

@@ -41,6 +41,7 @@ public class ScenesFill : MonoBehaviour
 
         Material material = new Material(fill.material);
         material.color = color;
+        Destroy(fill.material);
         fill.material = material;
 
         if(OnShowStart != null)
@@ -68,6 +69,7 @@ public class ScenesFill : MonoBehaviour
         }
 
         this.color = color;
+        fill.material.color = color;
 
         fill.transform.localPosition = Vector3.zero;
         fill.transform.localScale = Vector3.one * 500f;

@@ -50,7 +50,10 @@ public class WindowsManager : MonoBehaviour
 
 	private void OnDestroy ()
 	{
-		instance = null;
+		if (instance == this)
+		{
+			instance = null;
+		}
 	}
 
 	private void Update ()
@@ -213,8 +216,8 @@ public class WindowsManager : MonoBehaviour
 			w = _CreateWindow(type, kind);
 		}
 
-		// Showing a window that is already open adds it to the list again while Show itself
-		// returns early.
+		// A window that is already open moves to the top of the list; Show itself returns early.
+		openedWindows.Remove(w);
 		openedWindows.Add(w);
 		// Moves the window in front of its siblings on the same layer.
 		w.transform.SetAsLastSibling();

@@ -81,7 +81,7 @@ public class ScenesTests
 	{
 		TestGame.BootToLobby(false, () => Firebase.RemoteConfig.FirebaseRemoteConfig.fetchedValuesForTest = new Dictionary<string, string> { { "interstitial_ads_interval", "10000" } });
 		Assert.Contains("consent=True", TestGame.output.ToString());
-		Assert.True(System.Threading.SpinWait.SpinUntil(() => PlayerPrefs.GetFloat("InterstitialInterval") == 10f, 2000));
+		Assert.Equal(10f, PlayerPrefs.GetFloat("InterstitialInterval"));
 		int shown = 0;
 		AdsManager.OnInterstitialShow += () => shown++;
 

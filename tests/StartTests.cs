@@ -26,6 +26,8 @@ public class StartTests
 	public void EscapeAndOutsideClicksCloseTheTopWindowOnceShown()
 	{
 		TestGame.BootToLobby();
+		// A second manager, as a reloaded first scene would bring, goes at once and the first stays.
+		new GameObject("WindowsManager").AddComponent<WindowsManager>();
 
 		// Escape with no window asks to quit; Escape during the show animation is ignored.
 		Player.Key("Escape");

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -124,7 +125,7 @@ namespace UnityEngine
     }
 
     // Kept in the file named by PLAYERPREFS_FILE (default playerprefs.json in the working folder),
-    // written on every change. Thread-safe.
+    // written on every change. As in Unity, only the main thread (the one that loaded them) may use them.
     public static class PlayerPrefs
     {
         class Data
@@ -142,6 +143,7 @@ namespace UnityEngine
         };
         static string file;
         static Data data;
+        static Thread mainThread;
 
         static PlayerPrefs() { Load(); }
 
@@ -149,6 +151,7 @@ namespace UnityEngine
         {
             lock (gate)
             {
+                mainThread = Thread.CurrentThread;
                 string env = Environment.GetEnvironmentVariable("PLAYERPREFS_FILE");
                 file = Path.GetFullPath(string.IsNullOrEmpty(env) ? "playerprefs.json" : env);
                 try { data = File.Exists(file) ? JsonSerializer.Deserialize<Data>(File.ReadAllText(file), options) : null; }
@@ -157,13 +160,20 @@ namespace UnityEngine
             }
         }
 
+        static void OnMainThread()
+        {
+            if (Thread.CurrentThread != mainThread) throw new InvalidOperationException("PlayerPrefs can only be used from the main thread");
+        }
+
         static T Get<T>(Dictionary<string, T> dict, string key, T defaultValue)
         {
+            OnMainThread();
             lock (gate) return dict.TryGetValue(key, out T value) ? value : defaultValue;
         }
 
         static void Set<T>(Func<Data, Dictionary<string, T>> dict, string key, T value)
         {
+            OnMainThread();
             lock (gate)
             {
                 Remove(key);
@@ -174,7 +184,7 @@ namespace UnityEngine
 
         static void Remove(string key) { data.ints.Remove(key); data.floats.Remove(key); data.strings.Remove(key); }
 
-        public static bool HasKey(string key) { lock (gate) return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { OnMainThread(); lock (gate) return data.ints.ContainsKey(key) || data.floats.ContainsKey(key) || data.strings.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(data.ints, key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(data.floats, key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(data.strings, key, defaultValue); }
