@@ -38,8 +38,8 @@ public class EpisodeItem : MonoBehaviour
     protected virtual void OnLanguageChange()
     {
 		episodeLabel.text = string.Format (Strings.Get ("EpisodesList_Episode"), episodeInfo.id);
-        string m_ToUpper = episodeInfo.title;
-        title.text = m_ToUpper.ToUpper ();
+        string text = episodeInfo.title;
+        title.text = text.ToUpper ();
     }
 
     public void OnButtonClick()

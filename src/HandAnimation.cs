@@ -87,15 +87,15 @@ public class HandAnimation : MonoBehaviour
         transform.position = fromPos;
         // Each completion starts the other direction, so the loop only ends when both tweens are
         // killed.
-        moveTween = transform.DOMove(toPos, 1).SetEase(Ease.InOutCubic).SetDelay(0.5f).SetUpdate(true).OnComplete(MoveBackrward); ;
+        moveTween = transform.DOMove(toPos, 1).SetEase(Ease.InOutCubic).SetDelay(0.5f).SetUpdate(true).OnComplete(MoveBackward);
     }
 
-    private void MoveBackrward()
+    private void MoveBackward()
     {
         pointScaleTween = point.transform.DOScale(0, 0.2f).SetUpdate(true).SetEase(Ease.OutCubic);
 
         transform.position = toPos;
-        moveTween = transform.DOMove(fromPos, 1.5f).SetEase(Ease.InOutCubic).SetUpdate(true).OnComplete(MoveForward); ;
+        moveTween = transform.DOMove(fromPos, 1.5f).SetEase(Ease.InOutCubic).SetUpdate(true).OnComplete(MoveForward);
     }
 
     #endregion

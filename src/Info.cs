@@ -294,9 +294,9 @@ public class LevelInfo
 				coordsBuffer = new List<float>();
 
 				string[] values = line.Split(' ');
-				for (int i1=1; i1<values.Length; i1++)
+				for (int j=1; j<values.Length; j++)
 				{
-					double value = double.Parse(values[i1]);
+					double value = double.Parse(values[j]);
 					// Every number, including those on the header line, is divided by 352775.0:
 					// 705550 becomes 2.
 					value = value / 352775.0;
@@ -307,9 +307,9 @@ public class LevelInfo
 			if (begin)
 			{
 				string[] values = line.Split(' ');
-				for (int i1=0; i1<values.Length; i1++)
+				for (int j=0; j<values.Length; j++)
 				{
-					double value = double.Parse(values[i1]);
+					double value = double.Parse(values[j]);
 					value = value / 352775.0;
 					coordsBuffer.Add((float)value);
 				}

@@ -42,7 +42,7 @@ public class LevelsList : MonoBehaviour
         {
             LevelProfile level = Profile.currentLevelsList.GetLevel(episodeInfo.levels[i].id);
 
-            AddEpisodeItem(i, level);
+            AddLevelItem(i, level);
         }
 
         Localizing.OnLanguageChange += OnLanguageChange;
@@ -62,7 +62,7 @@ public class LevelsList : MonoBehaviour
         title.text = text.ToUpper();
     }
 
-    void AddEpisodeItem(int index, LevelProfile level)
+    void AddLevelItem(int index, LevelProfile level)
     {
         GameObject source = sourceCompletedLevelItem;
         if(Profile.IsLevelLocked(level))

@@ -36,7 +36,7 @@ public class Lobby : MonoBehaviour
         slogan.text = (string)Strings.Get("Slogan");
 
         sloganFactor = 0f;
-        UpdateSclogan();
+        UpdateSlogan();
 
         LevelProfile level = new LevelProfile(string.Empty);
 
@@ -137,10 +137,10 @@ public class Lobby : MonoBehaviour
 
     void ShowSlogan()
     {
-        sloganTween = DOTween.To(delegate () { return sloganFactor; }, delegate (float x) { sloganFactor = x; }, 1f, 1f).SetUpdate(true).OnUpdate(UpdateSclogan).OnComplete(ShowSloganComplete);
+        sloganTween = DOTween.To(delegate () { return sloganFactor; }, delegate (float x) { sloganFactor = x; }, 1f, 1f).SetUpdate(true).OnUpdate(UpdateSlogan).OnComplete(ShowSloganComplete);
     }
 
-    void UpdateSclogan()
+    void UpdateSlogan()
     {
         Color color = slogan.color;
 

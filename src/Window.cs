@@ -17,7 +17,7 @@ public class Window : MonoBehaviour
 	[HideInInspector]
 	public string type;
 
-	#region VARAIBLES_BLOCK
+	#region VARIABLES_BLOCK
 
 	
 	private bool mShown;
@@ -109,7 +109,7 @@ public class Window : MonoBehaviour
 			delayFactor = 0;
 			// A 0.4 second tween on unscaled time acts as a delay that still runs while the game
 			// is paused.
-			delayTween = DOTween.To(() => delayFactor, x => delayFactor = x, 1, 0.4f).SetUpdate(true).OnComplete(DefferedShowWindow);
+			delayTween = DOTween.To(() => delayFactor, x => delayFactor = x, 1, 0.4f).SetUpdate(true).OnComplete(DeferredShowWindow);
 		}
 		else
 		{
@@ -136,7 +136,7 @@ public class Window : MonoBehaviour
 
 	#region PROTECTED_METHODS
 
-	private void DefferedShowWindow ()
+	private void DeferredShowWindow ()
 	{
 		delayTween = null;
 		ShowWindow(showWindowImmediate);
