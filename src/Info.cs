@@ -456,7 +456,7 @@ public class Info
 	{
 		// levelsCount is the total across all episodes, so general indexes run from 0 to
 		// levelsCount - 1.
-		TextAsset file = Resources.Load<TextAsset>("Levels/levels") as TextAsset;
+		TextAsset file = Resources.Load<TextAsset>("Levels/levels");
 		JSONNode jsonNode = JSON.Parse(file.ToString());
 
 		episodes = new EpisodeInfo[jsonNode["eps"].Count];

@@ -56,9 +56,9 @@ public class LevelsList : MonoBehaviour
 
     protected virtual void OnLanguageChange()
     {
-        episodeLabel.text = string.Format((string)Strings.Get("LevelsList_Episode"), episodeInfo.id);
+        episodeLabel.text = string.Format(Strings.Get("LevelsList_Episode"), episodeInfo.id);
 
-        string text = (string)episodeInfo.title;
+        string text = episodeInfo.title;
         title.text = text.ToUpper();
     }
 

@@ -32,8 +32,8 @@ public class Lobby : MonoBehaviour
     {
         sourceArea.SetActive(false);
 
-        company.text = (string)Strings.Get("Company");
-        slogan.text = (string)Strings.Get("Slogan");
+        company.text = Strings.Get("Company");
+        slogan.text = Strings.Get("Slogan");
 
         sloganFactor = 0f;
         UpdateSlogan();
@@ -189,7 +189,7 @@ public class Lobby : MonoBehaviour
         if(Input.GetKeyDown(KeyCode.Escape) && WindowsManager.openedWindowsCount == 0)
         {
             ConfirmDialog window = (ConfirmDialog)WindowsManager.ShowWindow("ConfirmDialog");
-            window.message = (string)Strings.Get("QuitGame_Message");
+            window.message = Strings.Get("QuitGame_Message");
             window.closeOnYes = false;
             window.OnYes += () =>
                 {

@@ -28,7 +28,7 @@ public class PauseWindow : MaskedWindow {
 		// The episode is taken from the levels list page index, not from the level itself.
 		EpisodeInfo episode = Info.episodes[Profile.currentLevelsList.pageIndex];
 		episodeLabel.text = string.Format(Strings.Get("LevelsList_Episode"), episode.id);
-		string eTitle = (string)episode.title;
+		string eTitle = episode.title;
 		episodeTitle.text = eTitle.ToUpper();
 
 		int levelIdx = Info.GetLevelIndexInEpisode(Profile.currentLevel.id);

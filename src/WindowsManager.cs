@@ -181,10 +181,10 @@ public class WindowsManager : MonoBehaviour
 			case WindowKind.Dialog: _parent = dialogsLayer; break;
 		}
 
-		string prefabName = type.ToString();
+		string prefabName = type;
 		// The prefab is loaded from Resources/Windows by the type name; a missing prefab leaves
 		// null and fails here.
-		GameObject windowObject = Instantiate(Resources.Load<GameObject>("Windows/" + prefabName)) as GameObject;
+		GameObject windowObject = Instantiate(Resources.Load<GameObject>("Windows/" + prefabName));
 		windowObject.name = prefabName;
 		windowObject.transform.SetParent(_parent, false);
 
