@@ -100,7 +100,7 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
         // or not a number, Parse throws and the previous interval stays.
         newInterval = float.Parse(FirebaseRemoteConfig.GetValue("interstitial_ads_interval").StringValue) / 1000f;
 			}
-			catch (Exception e) 
+			catch (Exception)
 			{
 			}
 			interval = newInterval;
@@ -321,11 +321,10 @@ public class AdsManager : MonoBehaviour, IBannerAdListener, IInterstitialAdListe
     private static bool mIsBannerLoaded, mIsBannerShown;
     public static bool isBannerLoaded { get { return mIsBannerLoaded; } }
     public static bool isBannerShown { get { return mIsBannerShown; } }
-    private static int mBannerHeight;
     /// <summary>
     /// Pixels are 50 per 160 dpi step, rounded: 480 dpi gives 150. A Screen.dpi of 0 gives 0.
     /// </summary>
-    public static int bannerHeight { get { mBannerHeight = 50 * Mathf.RoundToInt(Screen.dpi / 160); return mBannerHeight; } }
+    public static int bannerHeight { get { return 50 * Mathf.RoundToInt(Screen.dpi / 160); } }
 
     //---------------------------------------------------------------------
 	private void OnPurchase(Product product)

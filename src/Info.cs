@@ -252,10 +252,9 @@ public class LevelInfo
 			if (line.EndsWith(";")) line = line.Substring(0, line.Length - 1);
 			if (line.Length == 0) continue;
 
-			int firstChar = 0;
 			// A block is stored only when such a line follows it, so the last block needs a
 			// non-numeric line after it.
-			if (line.Length > firstChar && !numbers.Contains(line.Substring(0, 1)) && begin)
+			if (!numbers.Contains(line.Substring(0, 1)) && begin)
 			{
 				begin = false;
 				if (coordsBuffer.Count > 0)

@@ -57,8 +57,7 @@ public class LevelCamerasAdjuster : MonoBehaviour
         {
             size = 8.6f;
 
-            Color fill;
-            fill = ScenesManager.instance.fill.color;
+            Color fill = ScenesManager.instance.fill.color;
             // Squaring each channel and scaling by 0.8 darkens it; the 0.3 lerp below keeps only
             // 30% of that shift.
             fill.r = fill.r * fill.r * 0.8f;

@@ -61,9 +61,7 @@ public class SkipWindow : MaskedWindow
 			// One skip per level between the last reached level and the target's first level; e.g.
 			// last at general index 10, episode starting at 14, needs 4.
 			requiredSkipsCount = skipToLevelIndex - lastLevelIndex;
-			string message;
-
-			message = string.Format(Strings.Get("SkipWindow_SkipEpisode"), episodeIndex + 1);
+			string message = string.Format(Strings.Get("SkipWindow_SkipEpisode"), episodeIndex + 1);
 
 			skipsEnding = MyUtils.GetNumericEnding(requiredSkipsCount, Strings.Get("Skip_One"), Strings.Get("Skip_Two"), Strings.Get("Skip_Five"));
 			if (requiredSkipsCount == 1)

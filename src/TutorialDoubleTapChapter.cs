@@ -127,7 +127,7 @@ public class TutorialDoubleTapChapter : MonoBehaviour
 
                 // Positions below y -3 move the message window to the top so it does not cover the
                 // hint.
-                TutorialMessageWindow.isTopPosition = pointPosition.y < -3 || pointPosition.y < -3;
+                TutorialMessageWindow.isTopPosition = pointPosition.y < -3;
                 shown = true;
                 ShowMessage();
             }
