@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using SimpleJSON;
-using UnityEngine.Assertions;
 
 //===================================================================================================================================
 public class ColorInfo

@@ -80,9 +80,3 @@ namespace DG.Tweening.Core
         void OnDestroy() { DOTween.Drop(this); }
     }
 }
-
-namespace DG.Tweening.Plugins.Options
-{
-    // Only so that `using DG.Tweening.Plugins.Options` resolves: float tweens take no options here.
-    public struct FloatOptions { }
-}

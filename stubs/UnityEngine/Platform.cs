@@ -235,11 +235,3 @@ namespace UnityEngine
         public void Dispose() { }
     }
 }
-
-namespace UnityEngine.Assertions
-{
-    public static class Assert
-    {
-        // Info.cs imports the namespace and calls nothing in it.
-    }
-}
